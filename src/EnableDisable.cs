@@ -1,0 +1,53 @@
+using UnityEngine;
+
+public class EnableDisable : MonoBehaviour
+{
+	public enum EnableOrDisable
+	{
+		Enable
+		,Disable
+		,Toggle
+	}
+
+	public EnableOrDisable action;
+	public GameObject target;
+	public GameObject[] targets;
+		
+	public bool targetSelf;
+	
+	// Use this for initialization
+	void Start () {
+		if( targetSelf == true ){
+			target = this.gameObject;
+		}
+	}
+	
+	/// <summary>
+	/// Toggle sets onOrOff to false. The single target is therefore switched off rather than
+	/// flipped, and only the targets array is really toggled.
+	/// </summary>
+	public void OnTrigger () {
+		bool onOrOff;
+		if( action == EnableOrDisable.Enable ){
+			onOrOff = true;
+		}else{
+			onOrOff = false;
+		}
+		
+		if( target ){
+			target.SetActive( onOrOff );
+		}
+		
+		if( targets.Length > 0 ){
+			foreach( GameObject obj in targets ){
+				if( action != EnableOrDisable.Toggle ){
+					obj.SetActive( onOrOff );
+				}else{
+					// Uses activeInHierarchy, so a child under an inactive parent reads as off and
+					// gets set active.
+					obj.SetActive( !obj.activeInHierarchy );
+				}
+			}
+		}
+	}
+}

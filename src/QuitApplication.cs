@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class QuitApplication : MonoBehaviour, ICGAction
+{
+	public void OnTrigger(){
+		// Has no effect in the editor.
+		Application.Quit();
+	}
+}
