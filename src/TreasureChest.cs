@@ -30,7 +30,7 @@ public class TreasureChest : DropLoot, ICGAction
 		if(!opened){
 			// Collision and trigger paths accept only the "Player" tag. tagsThatCanOpen applies
 			// only to the overlap check.
-			if( triggerWhen == DetectStyle.OnTrigger || triggerWhen == DetectStyle.Both ){
+			if( triggerWhen == DetectStyle.OnCollision || triggerWhen == DetectStyle.Both ){
 				if( who.collider.tag == "Player" ){
 					OpenChest();
 				}
@@ -40,7 +40,7 @@ public class TreasureChest : DropLoot, ICGAction
 
 	void OnTriggerEnter( Collider who ){
 		if(!opened){
-			if( triggerWhen == DetectStyle.OnTrigger || triggerWhen == DetectStyle.Both ){
+			if( triggerWhen == DetectStyle.OnCollision || triggerWhen == DetectStyle.Both ){
 				if( who.GetComponent<Collider>().tag == "Player" ){
 					OpenChest();
 				}
