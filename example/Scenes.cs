@@ -27,7 +27,7 @@ public static class Scenes
 		MakeClock();
 
 		Solid("Bar", new Vector3(0, -0.5f, 5), new Vector3(2, 1, 28), "Untagged");
-		Solid("Floor", new Vector3(0, -2, 5), new Vector3(12, 1, 28), "AlwaysBreakGlass");
+		Solid("Floor", new Vector3(0, -2, 5), new Vector3(40, 1, 28), "AlwaysBreakGlass");
 		Solid("OutOfBounds", new Vector3(0, -1, 21.5f), new Vector3(12, 6, 5), "OutOfBounds").isTrigger = true;
 
 		GameObject throwArea = Make("ThrowArea", Vector3.zero);
@@ -39,7 +39,7 @@ public static class Scenes
 
 		GameObject bowl = Make("PeanutBowl", new Vector3(-0.6f, 0, 5));
 		bowl.AddComponent<Rigidbody>().mass = 2;
-		Box(bowl, new Vector3(0.4f, 0.2f, 0.4f));
+		Box(bowl, new Vector3(0.4f, 0.2f, 0.4f)).center = new Vector3(0, 0.1f, 0);
 		bowl.AddComponent<PeanutBowl>();
 		bowl.AddComponent<StayLevel>();
 
@@ -78,6 +78,7 @@ public static class Scenes
 		Transform over = stats.gameOverScreen.transform;
 
 		GameOverReceipt receipt = Make("Receipt", Vector3.zero, over).AddComponent<GameOverReceipt>();
+		stats.gameOverReceipt = receipt;
 		receipt.l_totalScore = Label("Total", "", receipt.transform);
 		receipt.l_beersServed = Label("Served", "", receipt.transform);
 		receipt.l_beersWasted = Label("Wasted", "", receipt.transform);

@@ -316,7 +316,7 @@ namespace UnityEngine {
 		static IEnumerable<FieldInfo> Fields(Type type) {
 			for (Type t = type; t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly && Serialized(f.FieldType)) { yield return f; }
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && Serialized(f.FieldType)) { yield return f; }
 				}
 			}
 		}

@@ -247,14 +247,14 @@ namespace UnityEngine {
 			foreach (Collider c in all) {
 				if (!c.isTrigger && c.attachedRigidbody == body) { own.Add(c); }
 			}
-			List<float> bottoms = new List<float>();
-			foreach (Collider c in own) { bottoms.Add(c.bounds.min.y); }
+			List<float> centers = new List<float>();
+			foreach (Collider c in own) { centers.Add(c.bounds.center.y); }
 			if (body.useGravity) { body.velocity += gravity * dt; }
 			body.transform.position += body.velocity * dt;
 			body.velocity *= Math.Max(0, 1 - body.drag * dt);
 			body.stepVelocity = body.velocity;
 			if (body.velocity.y >= 0) { return; }
-			// A body moving down stops on the top of the highest solid collider it passed.
+			// A body moving down stops on the top of the highest solid collider that its centre was above.
 			float lift = 0;
 			for (int i = 0; i < own.Count; i++) {
 				Bounds mine = own[i].bounds;
@@ -263,7 +263,7 @@ namespace UnityEngine {
 					Bounds b = other.bounds;
 					bool under = mine.min.x < b.max.x && b.min.x < mine.max.x && mine.min.z < b.max.z && b.min.z < mine.max.z;
 					float top = b.max.y;
-					if (under && top > mine.min.y && top <= bottoms[i] + 0.01f) { lift = Math.Max(lift, top - mine.min.y); }
+					if (under && top > mine.min.y && top <= centers[i]) { lift = Math.Max(lift, top - mine.min.y); }
 				}
 			}
 			if (lift > 0) {
