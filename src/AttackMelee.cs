@@ -28,10 +28,9 @@ public class AttackMelee : AttackBase {
 			           	col.GetComponent<Rigidbody>().AddExplosionForce(knockbackAttack.power,transform.position,knockbackAttack.radius);
 					}
 					
-					// Without splash damage this leaves only the tag loop, so every matching
-					// collider in range is still hit.
+					// Without splash damage only the first matching collider in range is hit.
 					if (splashDamage == false) { 
-						break;
+						return;
 					}
 				}
 			}  

@@ -51,7 +51,7 @@ public class Attackable : CGBehaviour {
 	
 	public virtual void ShowDestroy() {
 		health = 0;
-		hitFX.Emit();
+		deathFX.Emit();
 		SafeAudioPlay(deathSound);
 		StartCoroutine(WaitToDie());
 	}

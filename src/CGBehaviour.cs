@@ -26,11 +26,8 @@ public class CGBehaviour : MonoBehaviour {
 		
 		public void Emit(Vector3 position, Quaternion rotation) {
 			if (particleSystem) {
-				if (socket) {
-					particleSystem.transform.position = position;
-					// The position and rotation passed in apply only when a socket is set.
-					particleSystem.transform.rotation = rotation;	
-				}
+				particleSystem.transform.position = position;
+				particleSystem.transform.rotation = rotation;	
 				particleSystem.Emit(amountToEmit);
 			}
 		}

@@ -186,9 +186,9 @@ public class ControlButtons : ControlBase
 		inputSpeedModifier = 1f;
 	    if (useJoystickSensitivity)
 	    {
-	        // Always reads the axes named Horizontal and Vertical, whatever the mapping fields
-	        // say. A half-tilted stick gives 0.5; a full diagonal of 1.41 is clamped to 1.
-	        inputSpeedModifier = Mathf.Clamp01 (new Vector2 (Input.GetAxis ("Horizontal"), Input.GetAxis ("Vertical")).magnitude);
+	        // Reads the mapped axes. A half-tilted stick gives 0.5; a full diagonal of 1.41 is
+	        // clamped to 1.
+	        inputSpeedModifier = Mathf.Clamp01 (new Vector2 (Input.GetAxis (horizontalAxis), Input.GetAxis (verticalAxis)).magnitude);
 	    }
 	    return inputSpeedModifier;
 	}

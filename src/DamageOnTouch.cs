@@ -51,13 +51,11 @@ public class DamageOnTouch : CGBehaviour {
 	public virtual void HandleCollision() {
 		
 		if (Time.time > damageTimer) {
-			// The cooldown is consumed even when hit carries no matching tag, which can block the
-			// next valid hit.
-			damageTimer = Time.time + damageCooldown;
-			
 			foreach (string damageTag in damageTheseTags) {
 				
 			    if (hit.tag == damageTag) {
+			        // Only a hit on a tagged object starts the cooldown.
+			        damageTimer = Time.time + damageCooldown;
 			        
 			        hitFX.Emit();
 					SafeAudioPlay(hitSFX);

@@ -23,8 +23,7 @@ public class EnableDisable : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Toggle sets onOrOff to false. The single target is therefore switched off rather than
-	/// flipped, and only the targets array is really toggled.
+	/// Toggle flips the single target and each of the targets.
 	/// </summary>
 	public void OnTrigger () {
 		bool onOrOff;
@@ -35,7 +34,7 @@ public class EnableDisable : MonoBehaviour
 		}
 		
 		if( target ){
-			target.SetActive( onOrOff );
+			target.SetActive( action == EnableOrDisable.Toggle ? !target.activeInHierarchy : onOrOff );
 		}
 		
 		if( targets.Length > 0 ){

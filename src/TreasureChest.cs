@@ -17,11 +17,10 @@ public class TreasureChest : DropLoot, ICGAction
 	void Start () {
 		// Drop() only destroys this object when destroyWhenOpened is set.
 		selfDestruct = destroyWhenOpened;
-		// The warning is logged whenever the if fails, including when animationTarget was already
-		// assigned.
+		// Warns only when no animation target is assigned or found on this object.
 		if( !animationTarget && GetComponent<Animation>() ){
 			animationTarget = this.gameObject;
-		}else{
+		}else if( !animationTarget ){
 			Debug.LogWarning( this.gameObject.name+" (TreasureChest) has no animation target." );
 		}
 	}

@@ -17,15 +17,14 @@ public class UpgradeMovement : MonoBehaviour, ICGAction
 		if( movementTarget ){
 			if( changeType == ChangeType.Relative ){
 				// Relative adds each change to the current value, and Absolute overwrites it.
-				// moveSpeedMin receives both the min and the max change.
 				movementTarget.moveSpeedMin += moveMinSpeedChange;
-				movementTarget.moveSpeedMin += moveMaxSpeedChange;
+				movementTarget.moveSpeedMax += moveMaxSpeedChange;
 				movementTarget.acceleration += accelerationChange;
 				movementTarget.jumpPower += jumpPowerChange;
 				movementTarget.rotationSpeed += rotationSpeedChange;
 			}else if( changeType == ChangeType.Absolute ){
 				movementTarget.moveSpeedMin = moveMinSpeedChange;
-				movementTarget.moveSpeedMin = moveMaxSpeedChange;
+				movementTarget.moveSpeedMax = moveMaxSpeedChange;
 				movementTarget.acceleration = accelerationChange;
 				movementTarget.jumpPower = jumpPowerChange;
 				movementTarget.rotationSpeed = rotationSpeedChange;
