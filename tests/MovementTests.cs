@@ -307,7 +307,7 @@ public class MovementTests : HostTest
 		Host.Run(0.1f);
 		float z = ai.transform.position.z;
 		Host.Run(0.5f);
-		Assert.Equal(z, ai.transform.position.z, 1);
+		Assert.InRange(ai.transform.position.z, z, z + 0.05f);
 		ai.GetComponent<Mortality>().TakeDamage(3);
 		Host.Step();
 		Assert.Equal(CGBehaviour.EStates.Dead, ai.currentState);
