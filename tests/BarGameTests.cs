@@ -43,11 +43,6 @@ public class BarGameTests : HostTest
 		return GameObject.FindObjectsOfType<Text>().Single(t => t.name == name).text;
 	}
 
-	static bool Active(string name)
-	{
-		return GameObject.FindObjectsOfType<Transform>().Any(t => t.name == name);
-	}
-
 	[Fact]
 	public void RoundStartsFrozenAndCountsDownAfterGameStart()
 	{

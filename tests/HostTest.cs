@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +37,12 @@ public abstract class HostTest
 		player.AddComponent<Rigidbody>().useGravity = false;
 		player.AddComponent<BoxCollider>();
 		return player;
+	}
+
+	// Whether an active object of that name is in the scene.
+	protected static bool Active(string name)
+	{
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
 	}
 
 	protected static T Find<T>() where T : UnityEngine.Object
