@@ -11,7 +11,6 @@ namespace UnityEngine {
 		string objectName = "";
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public override string ToString() { return name; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -52,7 +51,6 @@ namespace UnityEngine {
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) {
 			this.name = name;
 			transform = new Transform();

@@ -120,12 +120,9 @@ namespace UnityEngine {
 
 	public struct RaycastHit {
 		public Collider collider;
-		public Vector3 point;
-		public float distance;
 	}
 
 	public struct ContactPoint {
-		public Vector3 point;
 		public Vector3 normal;
 	}
 
@@ -181,8 +178,6 @@ namespace UnityEngine {
 				if (d >= 0 && d <= best) {
 					best = d;
 					hitInfo.collider = c;
-					hitInfo.distance = d;
-					hitInfo.point = ray.GetPoint(d);
 				}
 			}
 			return hitInfo.collider != null;
@@ -283,7 +278,7 @@ namespace UnityEngine {
 			Collision hit = new Collision();
 			hit.collider = other;
 			hit.gameObject = other.gameObject;
-			hit.contacts = new ContactPoint[] { new ContactPoint { point = b.ClosestPoint(a.center), normal = normal } };
+			hit.contacts = new ContactPoint[] { new ContactPoint { normal = normal } };
 			hit.relativeVelocity = Velocity(other) - Velocity(self);
 			return hit;
 		}
