@@ -178,6 +178,7 @@ public class BarGameTests : HostTest
 		Assert.Equal("$10.00", Shown("Total"));
 		Assert.Equal("0", Shown("Served"));
 		Assert.Equal("Nope.", Shown("FastestServe"));
+		Assert.Equal(new[] { "$0.00", "0%", "0", "0", "0" }, new[] { "Wasted", "Accuracy", "Broken", "Spilled", "Unserved" }.Select(Shown));
 		Assert.False(Active("Fired"));
 	}
 
@@ -201,6 +202,9 @@ public class BarGameTests : HostTest
 		Find<Leaderboard>().SubmitName();
 		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "HighScores")));
 		Assert.Equal("1.  Sam \n", Shown("TopTenNames"));
+		for (int i = 1; i <= 10; i++) { Find<Leaderboard>().AddEntry("Guest", i); }
+		Assert.Equal(10, Find<Leaderboard>().scores.Count);
+		Assert.Equal(2, Find<Leaderboard>().scores.Min(score => score.money));
 
 		stats.ReloadLevel();
 		Host.Step();
@@ -208,8 +212,8 @@ public class BarGameTests : HostTest
 		Find<GameStats>().money = 0;
 		Host.Run(64);
 		Assert.False(Active("NameEntry"));
-		Assert.Equal("1.  Sam \n", Shown("TopTenNames"));
-		Assert.Equal("$10.00\n", Shown("TopTenMoney"));
+		Assert.StartsWith("1.  Sam \n2.  Guest \n", Shown("TopTenNames"));
+		Assert.StartsWith("$10.00\n$10.00\n$9.00\n", Shown("TopTenMoney"));
 	}
 
 	[Fact]
