@@ -73,13 +73,15 @@ static string Follow(string[] words, string line)
 	}
 }
 
-// What a UI button's click does: calls METHOD, with the whole number N if given, on the named object.
+// What a UI button's click does: calls METHOD, with the whole number N if given, on the named object;
+// SetActive N sets the object itself inactive (0) or active, as a listener on a GameObject does.
 static string Send(string[] words)
 {
 	GameObject target = Named(words[1]);
 	if (!target) { return "no active object named " + words[1]; }
 	int number = 0;
 	if (words.Length == 4 && !int.TryParse(words[3], out number)) { return "N must be a whole number"; }
+	if (words[2] == "SetActive" && words.Length == 4) { target.SetActive(number != 0); return null; }
 	object[] arguments = words.Length == 4 ? new object[] { number } : new object[0];
 	Type[] types = words.Length == 4 ? new Type[] { typeof(int) } : Type.EmptyTypes;
 	foreach (MonoBehaviour script in target.GetComponents<MonoBehaviour>())

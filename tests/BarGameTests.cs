@@ -73,7 +73,6 @@ public class BarGameTests : HostTest
 
 		float tip = stats.money - 10;
 		Assert.InRange(tip, 0.5f, 2);
-		GoalTarget target = Find<GoalTarget>();
 		Assert.Equal("$" + stats.money.ToString("0.00"), Shown("Money"));
 		Assert.Equal("+ $" + tip.ToString("0.00"), score.text);
 		Assert.Equal(Mathf.RoundToInt(tip * 1.5f), GameObject.FindObjectsOfType<Rigidbody>().Count(b => b.name == "Coin(Clone)"));

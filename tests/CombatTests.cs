@@ -257,7 +257,6 @@ public class CombatTests : HostTest
 	{
 		Load(() =>
 		{
-			Host.Prefab("Unused");
 			GameObject bullet = Make("Bullet", Vector3.zero);
 			bullet.AddComponent<Projectile>().hitEffect.particleSystem = Particles("Hit", bullet.transform);
 			GameObject rock = Make("Rock", new Vector3(10, 1, 0));

@@ -227,8 +227,7 @@ public class MovementTests : HostTest
 	{
 		Load(() =>
 		{
-			Ground();
-			Mortality mortality = Walker(new Vector3(0, 0.5f, 0)).gameObject.AddComponent<Mortality>();
+			Mortality mortality = Buttons(new Vector3(0, 0.5f, 0)).gameObject.AddComponent<Mortality>();
 			mortality.takesFallDamage = true;
 			mortality.fallDamageVelocity = 8;
 		});
@@ -246,6 +245,7 @@ public class MovementTests : HostTest
 		Assert.True(movement.isGrounded);
 		Assert.Equal(3, mortality.currentHealth);
 		movement.transform.position = new Vector3(0, 4, 0);
+		Host.SetAxis("Horizontal", 1);
 		Host.Run(1);
 		Assert.True(movement.isGrounded);
 		Assert.Equal(2, mortality.currentHealth);

@@ -311,12 +311,12 @@ namespace UnityEngine {
 		}
 	}
 
-	// Fills and copies fields as the engine's serializer does: public or [SerializeField] fields only.
+	// Fills and copies fields as the engine's serializer does: public fields only.
 	static class Serializer {
 		static IEnumerable<FieldInfo> Fields(Type type) {
 			for (Type t = type; t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType) {
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && Serialized(f.FieldType)) { yield return f; }
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)) {
+					if (!f.IsInitOnly && Serialized(f.FieldType)) { yield return f; }
 				}
 			}
 		}

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Acceleration, Impulse }
 
 	public class Rigidbody : Component {
 		public Vector3 velocity;
@@ -13,13 +13,10 @@ namespace UnityEngine {
 		public bool useGravity = true;
 		internal Vector3 stepVelocity;
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
 		public void AddForce(Vector3 force, ForceMode mode) {
 			if (mode == ForceMode.Force) { velocity += force * Physics.step / mass; }
 			else if (mode == ForceMode.Acceleration) { velocity += force * Physics.step; }
-			else if (mode == ForceMode.Impulse) { velocity += force / mass; }
-			else { velocity += force; }
+			else { velocity += force / mass; }
 		}
 
 		public void AddRelativeTorque(float x, float y, float z) {
@@ -30,7 +27,7 @@ namespace UnityEngine {
 			Vector3 away = transform.position - explosionPosition;
 			float distance = away.magnitude;
 			if (distance < explosionRadius) {
-				AddForce(away.normalized * explosionForce * (1 - distance / explosionRadius));
+				AddForce(away.normalized * explosionForce * (1 - distance / explosionRadius), ForceMode.Force);
 			}
 		}
 	}
