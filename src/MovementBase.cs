@@ -205,7 +205,7 @@ public class MovementBase : CGBehaviour
 				}
 			}
 		}
-		//So if we were not grounded but now we are, call the Hit ground function once to do things that happen when you hit the ground
+		//So if were are not grounded but just earlier we were, call the Hit ground function to do things that happen when you hit the ground
 		if(!this.isGrounded && mortality && isGrounded)//The is grounded because we are on the ground, and the player script which uses this function, didn't detect it yet
 		{
 			this.isGrounded = true;//the landing is taken now, so a later check before the next FixedUpdate doesn't hurt again
