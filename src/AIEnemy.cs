@@ -152,6 +152,8 @@ public class AIEnemy : CGBehaviour
 		myMortality.eRecovered -= HandleeRecovered;
 		myMortality.eStunned -= HandleeStunned;
 		myMortality.eWasHealed -= HandleeWasHealed;
+		// OnEnable starts the wander again.
+		CancelInvoke( "StartWander" );
 	}
 	
 	void HandleeWasHealed(){

@@ -16,6 +16,8 @@ public class Attackable : CGBehaviour {
 	}
 		
 	public virtual void TakeDamage(float amount) {
+		// Already destroyed: further hits show nothing again.
+		if (health <= 0) { return; }
 		// Health never goes below zero; for example 1.0 minus 3 clamps to 0 and triggers
 		// destruction.
 		health = Mathf.Clamp(health -= amount,0,Mathf.Infinity);
@@ -34,6 +36,7 @@ public class Attackable : CGBehaviour {
 	}
 	
 	public virtual void TakeDamage() {
+		if (health <= 0) { return; }
 		health = Mathf.Clamp(health -= 1,0,Mathf.Infinity);
 		if (health > 0) {
 			ShowHit();	

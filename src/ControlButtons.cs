@@ -156,7 +156,7 @@ public class ControlButtons : ControlBase
 				// Attack button i fires attacks[i]. Only the first three pairs are checked.
 				if (AttackButtons.Length > 0 && attacks.Length > 0)
 				{
-				    if (Input.GetButtonDown (AttackButtons [0]) && AttackButtons [0] != string.Empty && attacks [0] != null)
+				    if (AttackButtons [0] != string.Empty && Input.GetButtonDown (AttackButtons [0]) && attacks [0] != null)
 				    {
 				        attacks [0].Attack ();
 				    }
@@ -164,7 +164,7 @@ public class ControlButtons : ControlBase
 				
 				if (AttackButtons.Length > 1 && attacks.Length > 1)
 				{
-				    if (Input.GetButtonDown (AttackButtons [1]) && AttackButtons [1] != string.Empty && attacks [1] != null)
+				    if (AttackButtons [1] != string.Empty && Input.GetButtonDown (AttackButtons [1]) && attacks [1] != null)
 				    {
 				        attacks [1].Attack ();
 				    }
@@ -172,7 +172,7 @@ public class ControlButtons : ControlBase
 				
 				if (AttackButtons.Length > 2 && attacks.Length > 2)
 				{
-				    if (Input.GetButtonDown (AttackButtons [2]) && AttackButtons [2] != string.Empty && attacks [2] != null)
+				    if (AttackButtons [2] != string.Empty && Input.GetButtonDown (AttackButtons [2]) && attacks [2] != null)
 				    {
 				        attacks [2].Attack ();
 				    }

@@ -34,7 +34,7 @@ public class EnableDisable : MonoBehaviour
 		}
 		
 		if( target ){
-			target.SetActive( action == EnableOrDisable.Toggle ? !target.activeInHierarchy : onOrOff );
+			target.SetActive( action == EnableOrDisable.Toggle ? !target.activeSelf : onOrOff );
 		}
 		
 		if( targets.Length > 0 ){
@@ -42,9 +42,8 @@ public class EnableDisable : MonoBehaviour
 				if( action != EnableOrDisable.Toggle ){
 					obj.SetActive( onOrOff );
 				}else{
-					// Uses activeInHierarchy, so a child under an inactive parent reads as off and
-					// gets set active.
-					obj.SetActive( !obj.activeInHierarchy );
+					// Uses activeSelf, so a child under an inactive parent flips its own state.
+					obj.SetActive( !obj.activeSelf );
 				}
 			}
 		}

@@ -43,7 +43,7 @@ public class GoalTarget : MonoBehaviour {
          GoToRandomPosition();
       } else {
          yield return new WaitForSeconds(0.1f);
-         SetupGoal(transform.position, transform.eulerAngles, 0);
+         SetupGoal(transform.position, transform.eulerAngles, lastPosition);
       }
 
 	}
@@ -152,11 +152,15 @@ public class GoalTarget : MonoBehaviour {
       // Each copy is built from this object with finalRound already true, so copies never split
       // again.
       GameObject[] newTargets = new GameObject[possiblePositions.Length];
+      // Copies take the full size, even while this collider is still growing.
+      myCollider.radius = myColliderSize;
       for (int i = 0; i < newTargets.Length; i++) {
          possiblePositions[i].GetComponent<Goal>().GoalActive();
          newTargets[i] = Instantiate(gameObject, possiblePositions[i].position, transform.rotation) as GameObject;
          newTargets[i].transform.parent = transform.parent;
          newTargets[i].name = "GoalTarget_" + i;
+         // Each copy serves its own seat, set up in its Start.
+         newTargets[i].GetComponent<GoalTarget>().lastPosition = i;
       }
       // Turned off once the copies exist, so Update stops here.
       gameObject.SetActive(false);
@@ -164,7 +168,7 @@ public class GoalTarget : MonoBehaviour {
 
    public void ScoredGoal(GameObject goalGlass) {
       // Seconds taken to serve this order, kept as the fastest serve if it is the lowest so far.
-      float scoreTime = timePerGoal - timeRemaining;
+      float scoreTime = Time.time - timeThisGoal;
       if (scoreTime < gameStats.fastestServe) {
          gameStats.fastestServe = scoreTime;
       }

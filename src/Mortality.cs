@@ -172,6 +172,7 @@ public class Mortality : CGBehaviour {
 			aiEnemy.currentState = EStates.Recovering;
 		}
 		//use generic invoke to make a call to the function that restores control and recovers from being stunned.
+		CancelInvoke("RestoreControl");//a newer stun replaces the time left of an earlier one
 		Invoke("RestoreControl", seconds);
 	}
 	

@@ -155,10 +155,10 @@ public class MovementBase : CGBehaviour
 	
 	public bool EdgeDetect()
 	{
-		// Starts one unit past the front of the world-aligned bounds at centre height. The ray
-		// length is height times edgeDetectAmount: a height of 2 gives 2.2, reaching 1.2 below the
+		// Starts one unit past the front of the bounds, in the facing direction, at centre height. The
+		// ray length is height times edgeDetectAmount: a height of 2 gives 2.2, reaching 1.2 below the
 		// feet.
-		Vector3 pos = new Vector3(transform.position.x, myCollider.bounds.center.y, myCollider.bounds.max.z) + transform.forward;
+		Vector3 pos = myCollider.bounds.center + transform.forward * (myCollider.bounds.extents.z + 1);
         Ray ray = new Ray(pos, Vector3.down);
         if (Physics.Raycast(ray, myCollider.bounds.size.y * edgeDetectAmount))//detect the ground if it was the exact distance of the collider
         {

@@ -25,14 +25,13 @@ public class MovementNormal : MovementBase
 			{
 				if (isRunning)
 				{
-					// Compares squared speed with the limit, so runSpeedMax 40 caps speed at about
-					// 6.3.
-					if (Mathf.Abs(myRigidbody.velocity.sqrMagnitude) < runSpeedMax)
+					// Pushes only while the speed is below the limit, so runSpeedMax 40 caps it near 40.
+					if (Mathf.Abs(myRigidbody.velocity.magnitude) < runSpeedMax)
 					{
 						myRigidbody.AddForce(direction * acceleration * 100f, ForceMode.Acceleration);
 					}
 				}
-				else if (Mathf.Abs(myRigidbody.velocity.sqrMagnitude) < moveSpeedMax)
+				else if (Mathf.Abs(myRigidbody.velocity.magnitude) < moveSpeedMax)
 				{
 					myRigidbody.AddForce(direction * acceleration * 100f, ForceMode.Acceleration);
 				}

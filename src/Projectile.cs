@@ -28,6 +28,7 @@ public class Projectile : CGBehaviour {
 	    // Range is measured in a straight line from the spawn point, captured in Start.
 	    if (Vector3.Distance(startPos, transform.position) > maxDistance) { 
 				Finish();
+				return;
 	 
 			}
 
@@ -51,9 +52,9 @@ public class Projectile : CGBehaviour {
 				        	col.gameObject.SendMessage("TakeDamage",SendMessageOptions.DontRequireReceiver);
 							}
 				            	
-				        // Finish may run more than once within one overlap pass, since the loop
-				        // keeps going after it.
+				        // The first hit ends the pass, so Finish runs once.
 				        Finish();
+				        return;
 					    }
 					}    
 					
@@ -65,6 +66,7 @@ public class Projectile : CGBehaviour {
 				        	}
 				        	
 				    Finish();
+				    return;
 				    
 				}
 		}

@@ -42,9 +42,6 @@ public class ProjectileArc : CGBehaviour {
 			    if (stunTarget) {
 			    	other.gameObject.SendMessage("GetStunned",SendMessageOptions.DontRequireReceiver);	
 				}
-
-				// Disabling the collider stops later contacts from damaging again.
-				GetComponent<Collider>().enabled = false;
             	
 		        break;
 			    }
@@ -52,6 +49,8 @@ public class ProjectileArc : CGBehaviour {
 			}
 		
 		// Any contact, tagged or not, ends the throw.
+		// Disabling the collider stops later contacts from damaging again.
+		GetComponent<Collider>().enabled = false;
 		Finish();
 	}
 	

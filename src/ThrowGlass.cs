@@ -383,7 +383,7 @@ public class ThrowGlass : CGBehaviour
 					{
 						// smash some glasses
 						float randomRoll = Random.Range(0,100);
-						if(randomRoll > chanceToBreak)
+						if(randomRoll < chanceToBreak)
 						{
 							Debug.Log("Glass breaking on " + col.collider.name);
 							Break();

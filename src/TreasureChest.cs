@@ -27,10 +27,9 @@ public class TreasureChest : DropLoot, ICGAction
 	
 	void OnCollisionEnter( Collision who ){
 		if(!opened){
-			// Collision and trigger paths accept only the "Player" tag. tagsThatCanOpen applies
-			// only to the overlap check.
+			// Collision, trigger and overlap checks all accept the tags in tagsThatCanOpen.
 			if( triggerWhen == DetectStyle.OnCollision || triggerWhen == DetectStyle.Both ){
-				if( who.collider.tag == "Player" ){
+				if( System.Array.IndexOf( tagsThatCanOpen, who.collider.tag ) >= 0 ){
 					OpenChest();
 				}
 			}
@@ -40,7 +39,7 @@ public class TreasureChest : DropLoot, ICGAction
 	void OnTriggerEnter( Collider who ){
 		if(!opened){
 			if( triggerWhen == DetectStyle.OnCollision || triggerWhen == DetectStyle.Both ){
-				if( who.GetComponent<Collider>().tag == "Player" ){
+				if( System.Array.IndexOf( tagsThatCanOpen, who.GetComponent<Collider>().tag ) >= 0 ){
 					OpenChest();
 				}
 			}

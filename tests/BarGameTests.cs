@@ -116,7 +116,7 @@ public class BarGameTests : HostTest
 		GameStats stats = Open(0);
 		ThrowGlass glass = Find<ThrowGlass>();
 		glass.smashThreshold = 0;
-		glass.chanceToBreak = -1;
+		glass.chanceToBreak = 100;
 		Throw(637.2f, 232);
 		Host.Run(5);
 		Assert.True(glass.hasBroken);
@@ -179,6 +179,20 @@ public class BarGameTests : HostTest
 		Assert.Equal("Nope.", Shown("FastestServe"));
 		Assert.Equal(new[] { "$0.00", "0%", "0", "0", "0" }, new[] { "Wasted", "Accuracy", "Broken", "Spilled", "Unserved" }.Select(Shown));
 		Assert.False(Active("Fired"));
+	}
+
+	[Fact]
+	public void LastCallOrdersAtEverySeatAtFullSizeAndTimesTheServe()
+	{
+		GameStats stats = Open(0);
+		// The order moves on just before last call, while its collider is still growing.
+		Find<GoalTarget>().timePerGoal = 48.5f;
+		Host.Run(49.5f);
+		Assert.All(GameObject.FindObjectsOfType<GoalTarget>(), t => Assert.Equal(0.5f, t.GetComponent<SphereCollider>().radius));
+		Throw(640, 250);
+		for (int i = 0; i < 500 && stats.scoredGlasses == 0; i++) { Host.Step(); }
+		Assert.True(GameObject.FindObjectsOfType<Goal>()[2].myCustomer.bools["Drinking"]);
+		Assert.InRange(stats.fastestServe, 4, 6);
 	}
 
 	[Fact]

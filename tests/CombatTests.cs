@@ -40,6 +40,16 @@ public class CombatTests : HostTest
 		return bullet;
 	}
 
+	static ProjectileArc Arc(string name, Vector3 position)
+	{
+		GameObject rock = Make(name, position);
+		rock.AddComponent<SphereCollider>().radius = 0.2f;
+		rock.AddComponent<Rigidbody>();
+		ProjectileArc arc = rock.AddComponent<ProjectileArc>();
+		arc.hitEffect.particleSystem = Particles("Dust", rock.transform);
+		return arc;
+	}
+
 	[Fact]
 	public void MortalityClampsHealthRaisesEventsAndDies()
 	{
@@ -112,7 +122,11 @@ public class CombatTests : HostTest
 		mob.GetStunned(2);
 		Host.Run(1.5f);
 		Assert.False(control.inControl);
+		// A newer stun lasts its own time, past the end of the earlier one.
+		mob.GetStunned(1);
 		Host.Run(0.6f);
+		Assert.False(control.inControl);
+		Host.Run(0.5f);
 		Assert.True(control.inControl && control.canMove);
 	}
 
@@ -259,14 +273,13 @@ public class CombatTests : HostTest
 		{
 			GameObject bullet = Make("Bullet", Vector3.zero);
 			bullet.AddComponent<Projectile>().hitEffect.particleSystem = Particles("Hit", bullet.transform);
-			GameObject rock = Make("Rock", new Vector3(10, 1, 0));
-			rock.AddComponent<SphereCollider>().radius = 0.2f;
-			rock.AddComponent<Rigidbody>();
-			ProjectileArc arc = rock.AddComponent<ProjectileArc>();
-			arc.hitEffect.particleSystem = Particles("Dust", rock.transform);
-			arc.throwForce = 5;
+			Arc("Rock", new Vector3(10, 1, 0)).throwForce = 5;
 			GameObject mob = Mob("Goblin", new Vector3(10, 0, 0));
 			mob.AddComponent<ControlButtons>();
+			// A stone dropped on plain ground, which an enemy then walks into.
+			Arc("Stone", new Vector3(20, 1, 0)).throwForce = 0;
+			Make("Ground", new Vector3(20, -0.5f, 0)).AddComponent<BoxCollider>();
+			Mob("Orc", new Vector3(25, 0.5f, 0));
 		});
 		Projectile bullet = Find<Projectile>();
 		ProjectileArc arc = Find<ProjectileArc>();
@@ -278,6 +291,10 @@ public class CombatTests : HostTest
 		Mortality mob = Find<Mortality>();
 		Assert.Equal(2, mob.currentHealth);
 		Assert.True(mob.isStunned);
+		Mortality orc = GameObject.FindObjectsOfType<Mortality>()[1];
+		orc.transform.position = new Vector3(20, 0.5f, 0);
+		Host.Step();
+		Assert.Equal(3, orc.currentHealth);
 		Host.Run(1.3f);
 		Assert.False(bullet.inFlight);
 		Assert.InRange(bullet.transform.position.z, 10, 10.2f);

@@ -196,9 +196,13 @@ public class MovementTests : HostTest
 		Assert.Equal(20, movement.moveSpeedCurrent, 1);
 		Host.Run(2);
 		Assert.InRange(movement.transform.position.z, 18, 19.6f);
+		Host.SetButton("Run", false);
+		Host.SetAxis("Vertical", -1);
+		Host.Run(3);
+		Assert.InRange(movement.transform.position.z, -19.6f, -18);
 		movement.useEdgeDetection = false;
 		Host.Run(0.5f);
-		Assert.True(movement.transform.position.z > 20);
+		Assert.True(movement.transform.position.z < -20);
 		Host.SetAxis("Vertical", 0);
 		Host.Step();
 		Assert.Equal(movement.moveSpeedMin, movement.moveSpeedCurrent);
@@ -219,7 +223,7 @@ public class MovementTests : HostTest
 		movement.moveStyle = MovementNormal.MoveStyle.AddForce;
 		movement.moveSpeedMax = 4;
 		for (int i = 0; i < 100; i++) { movement.Move(Vector3.forward); Host.Step(); }
-		Assert.InRange(movement.GetComponent<Rigidbody>().velocity.magnitude, 1.9f, 3);
+		Assert.InRange(movement.GetComponent<Rigidbody>().velocity.magnitude, 3.9f, 5);
 	}
 
 	[Fact]
