@@ -213,15 +213,14 @@ public class CGBehaviour : MonoBehaviour {
     public Quaternion AxisToRotation () {
 		float h = Input.GetAxis("Horizontal");
 		float v = Input.GetAxis("Vertical");
-		// 57.29578 converts radians to degrees; Atan2(h, v) yields 0 for straight up the vertical
-		// axis and 90 for full horizontal.
-		return Quaternion.Euler(0,(Mathf.Atan2(h,v) * 57.29578f)+0,0);
+		// Atan2(h, v) yields 0 for straight up the vertical axis and 90 for full horizontal.
+		return Quaternion.Euler(0,(Mathf.Atan2(h,v) * Mathf.Rad2Deg)+0,0);
 		}
 		
 	/// <summary>
 	/// Use x and y axis values to determine a rotation
 	/// </summary>
     public Quaternion AxisToRotation (float valueX,float valueY) {
-		return Quaternion.Euler(0,(Mathf.Atan2(valueX,valueY) * 57.29578f)+0,0);
+		return Quaternion.Euler(0,(Mathf.Atan2(valueX,valueY) * Mathf.Rad2Deg)+0,0);
 		}
 }
