@@ -104,7 +104,7 @@ public class AIEnemy : CGBehaviour
 		// Walking being 1 in EStates.
 		currentState = (EStates)Random.Range(0,2); // Select between Idle (0) and Walking (1)
 		if( currentState == EStates.Walking ){
-			myMovement.Turn( (float)Random.Range(0,180) );
+			myMovement.Turn( Random.Range(0,180) );
 		}
 		// Reschedules itself, so wandering continues until CancelInvoke is called.
 		Invoke( "StartWander", decision );

@@ -182,7 +182,7 @@ public class GameStats : MonoBehaviour {
       }
       // The served ratio divides by glassesServed, so its value depends on that counter being
       // above zero.
-      gameOverReceipt.SetInfo(money, scoredGlasses, brokenGlasses * costPerSmash + spilledGlasses * costPerSpill, (float)scoredGlasses / (float)glassesServed, fastestServe, brokenGlasses, spilledGlasses, abandonedGlasses);
+      gameOverReceipt.SetInfo(money, scoredGlasses, brokenGlasses * costPerSmash + spilledGlasses * costPerSpill, (float)scoredGlasses / glassesServed, fastestServe, brokenGlasses, spilledGlasses, abandonedGlasses);
       gameOverScreen.SetActive(true);
    }
 
